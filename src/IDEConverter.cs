@@ -241,13 +241,13 @@ namespace GTAConverter
 
             int drawflags = 0;
             // The checks run in order and later matches win. "road_decal" ends with 132, not 1.
-            if (shortLinesBuffer[shortLinesBuffer.Count - 1].ToLower().Contains("ground") || shortLinesBuffer[shortLinesBuffer.Count - 1].ToLower().Contains("road"))
+            if (allLinesBuffer[allLinesBuffer.Count - 1].ToLower().Contains("ground") || allLinesBuffer[allLinesBuffer.Count - 1].ToLower().Contains("road"))
                 drawflags = 1;
-            // All three tests use the shortened name, so a keyword cut off by the cutter is not
-            // seen.
-            if (shortLinesBuffer[shortLinesBuffer.Count - 1].ToLower().Contains("glue") || shortLinesBuffer[shortLinesBuffer.Count - 1].ToLower().Contains("alpha"))
+            // All three tests use the original name, so a keyword that the cutter removes is
+            // still seen.
+            if (allLinesBuffer[allLinesBuffer.Count - 1].ToLower().Contains("glue") || allLinesBuffer[allLinesBuffer.Count - 1].ToLower().Contains("alpha"))
                 drawflags = 132;
-            if (shortLinesBuffer[shortLinesBuffer.Count - 1].ToLower().Contains("graffiti") || shortLinesBuffer[shortLinesBuffer.Count - 1].ToLower().Contains("decal"))
+            if (allLinesBuffer[allLinesBuffer.Count - 1].ToLower().Contains("graffiti") || allLinesBuffer[allLinesBuffer.Count - 1].ToLower().Contains("decal"))
                 drawflags = 132;
 
             lineSplit[1] = _cutter.CutName(lineSplit[1].Trim());
@@ -268,7 +268,7 @@ namespace GTAConverter
             }
 
             // The draw distance is rounded to an integer, so "150.6" becomes 151.
-            shortLinesBuffer[shortLinesBuffer.Count - 1] = $"{currentID}, {allLinesBuffer[allLinesBuffer.Count - 1]}, {shortenedOutputDff}, {(int)Math.Round(float.Parse(lineSplit[2].Trim()))}, {drawflags}";
+            shortLinesBuffer[shortLinesBuffer.Count - 1] = $"{currentID}, {shortLinesBuffer[shortLinesBuffer.Count - 1]}, {shortenedOutputDff}, {(int)Math.Round(float.Parse(lineSplit[2].Trim()))}, {drawflags}";
 
 
             // Add to long name buffer also, just in case

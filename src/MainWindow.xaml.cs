@@ -278,9 +278,9 @@ public partial class MainWindow
         if (e.Data.GetDataPresent(DataFormats.FileDrop))
         {
             string[] droppedFilePaths = (string[])e.Data.GetData(DataFormats.FileDrop);
-            // The label only turns green when the first dropped path is an existing file, so the
-            // stream-folder label never turns green through a drop.
-            if (File.Exists(droppedFilePaths[0]))
+            // The label only turns green when the first dropped path is an existing file, or an
+            // existing folder for the stream-folder label.
+            if ((sender as Label).Name.Equals("label_MAPPER_STREAMFILE") ? Directory.Exists(droppedFilePaths[0]) : File.Exists(droppedFilePaths[0]))
                 (sender as Label).Background = Brushes.Green;
 
             // This runs before the dropped path is stored, and it only ever enables the button.
@@ -687,5 +687,42 @@ public partial class MainWindow
         // dropped. Otherwise cleanup writes back into the source folder.
         await Misc.RemoveClutter((string)label_TXDFOLDCUT_path.Content, label_TXDFOLDCUT_tgtpath.Background == Brushes.Green ? (string)label_TXDFOLDCUT_tgtpath.Content : (string)label_TXDFOLDCUT_path.Content, checkBox_TXDFOLDCUT_Bakup.IsChecked.Value);
         progressBarBig.IsIndeterminate = false;
+    }
+
+    private void button_PROPS_OPENRENAMElist_Click(object sender, RoutedEventArgs e)
+    {
+        // Opens the rename list in the editor the system has for its file type.
+        if (File.Exists(Properties.Settings.Default.label_PROPS_RenameList))
+            System.Diagnostics.Process.Start(Properties.Settings.Default.label_PROPS_RenameList);
+    }
+
+    private void button_IPLCOMB_Load_Click(object sender, RoutedEventArgs e)
+    {
+        System.Windows.Forms.OpenFileDialog openFileDialog1 = new System.Windows.Forms.OpenFileDialog();
+        openFileDialog1.Filter = ".ipl files (*.ipl)|*.ipl";
+        openFileDialog1.Multiselect = true;
+        var result = openFileDialog1.ShowDialog();
+
+        if (result == System.Windows.Forms.DialogResult.OK)
+            textBox_IPLCOMB_IPLFILES.Text = string.Join(Environment.NewLine, openFileDialog1.FileNames);
+    }
+
+    private void button_IPLCOMB_START_Click(object sender, RoutedEventArgs e)
+    {
+        // Written beside the mapper's output, as the combined file that Mapper.Convert clears.
+        string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SA");
+        if (!checkBox_PROP_overwrite_Copy.IsChecked.Value && File.Exists(Path.Combine(folder, "00_Wholeipl.ipltxt"))
+            && MessageBox.Show("OutFile already exists! Overwrite?", "File exists", MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.Yes)
+            return;
+
+        var combiner = new IPLCombine(textBox_IPLCOMB_IPLFILES.Text.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));
+        if (checkBox_PROPS_binary_Copy.IsChecked.Value)
+        {
+            // The stream files are written first, because IPLtoSteam creates the folder.
+            new IPLtoSteam(combiner.GetIPLEntrys(), "00_Wholeipl", folder);
+            combiner.WriteLODsToFile(folder, "00_Wholeipl.ipltxt");
+        }
+        else
+            combiner.WriteToOneFile(folder, "00_Wholeipl.ipltxt");
     }
 }

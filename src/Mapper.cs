@@ -235,8 +235,8 @@ namespace GTAConverter
         }
 
         /// <summary>
-        /// Pairs each model folder's full path with the name used for matching. Without
-        /// CutLongNames the second item is the full path, so it will not match a bare model name.
+        /// Pairs each model folder's full path with the name used for matching: the folder name,
+        /// cut like the model names when CutLongNames is set.
         /// </summary>
         private async Task<Tuple<string, string>[]> LoadModelPaths()
         {
@@ -248,7 +248,7 @@ namespace GTAConverter
                 if (CutLongNames)
                     entries.Add(Tuple.Create(folder, _cutter.CutName(info.Name)));
                 else
-                    entries.Add(Tuple.Create(folder, folder));
+                    entries.Add(Tuple.Create(folder, info.Name));
             }
 
             return entries.ToArray();
@@ -256,7 +256,8 @@ namespace GTAConverter
 
         /// <summary>
         /// Wipes and recreates TextureOutputPath. Then, for each entry whose model folder is found,
-        /// copies its .dds files except normal/bump maps into the entry's texture folder.
+        /// copies its .dds files except normal/bump maps into the entry's texture folder, and
+        /// writes the dff/txd list to txdpath.
         /// </summary>
         private void CopyTexturesAndCreateList(IMapperEntry[] entries, Tuple<string, string>[] folders)
         {
@@ -348,6 +349,8 @@ namespace GTAConverter
                     }
                 }
             }
+
+            File.WriteAllLines(txdpath, textures.Select(x => x.ToString()));
         }
 
         /// <summary>

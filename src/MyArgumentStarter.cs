@@ -56,12 +56,12 @@ namespace GTAConverter
 				CutLongNames = true,
 				overwriteOld = true
 			};
-			// A StartID of 0 falls back to the saved LOD id setting. A negative StartID throws
-			// OverflowException.
+			// A StartID of 0 falls back to the next free ID saved by the last conversion. A
+			// negative StartID throws OverflowException.
 			if (Convert.ToUInt32(StartID) != 0)
 				ideConverter.IdStart = Convert.ToUInt32(StartID);
 			else
-				ideConverter.IdStart = Convert.ToUInt32(Properties.Settings.Default.textBox_MAPPER_LOD_ID);
+				ideConverter.IdStart = Convert.ToUInt32(Properties.Settings.Default.lastAssignedID);
 			// The three From values map by position to the three To values: 18 to 5, 21 to 8, 23
 			// to 9.
 			ideConverter.TobjFrom = new int[] {

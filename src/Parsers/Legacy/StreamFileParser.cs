@@ -9,9 +9,11 @@ namespace GTAConverter.Parsers.Legacy
     /// </summary>
     public static class StreamFileParser
     {
-        public static async Task<List<StreamFile>> ParseFile(string path)
+        public static Task<List<StreamFile>> ParseFile(string path)
         {
-            return StreamFile.ParseMultipleStreams(await Task.Run(() => File.ReadAllLines(path)));
+            // Reading and parsing both run off the caller's thread, so Mapper's files are parsed
+            // concurrently and not on the UI thread.
+            return Task.Run(() => StreamFile.ParseMultipleStreams(File.ReadAllLines(path)));
         }
     }
 }

@@ -85,9 +85,10 @@ namespace GTAConverter
 
 				//Create Shortened Folderpfad
 				string sourceRelDir = item.Substring(sourceDir.Length + 1, item.Length - sourceDir.Length - fileInfo.Name.Length - 1);
-				// Only the last folder name is checked, but the whole relative path, minus its
+				// A file directly in the source folder has no folder to cut and goes to the target's top.
+				// Otherwise only the last folder name is checked, but the whole relative path, minus its
 				// trailing separator, is cut.
-				if (Path.GetFileName(fileInfo.DirectoryName).Length > 19)
+				if (sourceRelDir.Length > 0 && Path.GetFileName(fileInfo.DirectoryName).Length > 19)
 				{
 					sourceRelDir = folderNameCutter.CutName(sourceRelDir.Substring(0, sourceRelDir.Length - 1));
 				}

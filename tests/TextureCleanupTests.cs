@@ -24,11 +24,15 @@ namespace GTAConverter.Tests
         public async Task IntoAnotherFolder_SkipsBumpMapsAndCutsLongNames()
         {
             string root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            string model = WriteTextures(Path.Combine(root, "source", "Model_folder_with_long_name"),
+            string source = WriteTextures(Path.Combine(root, "Textures_of_my_big_city"), "roof.dds");
+            string model = WriteTextures(Path.Combine(source, "Model_folder_with_long_name"),
                 "wall.dds", "wall_n.dds", "wall_bump_01.dds",
                 "a_very_long_texture_name_number_one.dds", "a_very_long_texture_name_number_two.dds");
 
-            await Misc.RemoveClutter(Path.Combine(root, "source"), Path.Combine(root, "target"), false);
+            await Misc.RemoveClutter(source, Path.Combine(root, "target"), false);
+
+            // A loose texture in a long-named source folder lands at the target's top.
+            Assert.Equal(new[] { "roof.dds" }, FileNames(Path.Combine(root, "target")));
 
             // The model folder is cut to 19 characters, underscores first.
             Assert.Equal(new[] { "Mdloderwithlongname" },

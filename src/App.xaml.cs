@@ -23,17 +23,20 @@ namespace GTAConverter
             myArgumentStarter s = new myArgumentStarter();
 
             // Any argument switches to command-line mode and the window is never shown; an unknown
-            // switch or a wrong argument count does nothing and the program exits silently.
+            // switch, a wrong argument count or a start id that is no number does nothing and the
+            // program exits silently.
             if (e.Args.Length > 0)
                 {
                     if (String.Equals(e.Args[0], "-textureconvert") && e.Args.Length == 3)
                         s.CopyTxds(e.Args[1], e.Args[2]);
-                    if (String.Equals(e.Args[0], "-IdeConvert") && e.Args.Length == 4)
-                        s.ConvertIDE(e.Args[1], e.Args[2], Convert.ToInt32(e.Args[3]));
-                    if (String.Equals(e.Args[0], "-MapConvert") && e.Args.Length == 7)
+                    else if (String.Equals(e.Args[0], "-IdeConvert") && e.Args.Length == 4 && int.TryParse(e.Args[3], out int startID))
+                        s.ConvertIDE(e.Args[1], e.Args[2], startID);
+                    else if (String.Equals(e.Args[0], "-MapConvert") && e.Args.Length == 7)
                         s.StartMapping(e.Args[1], e.Args[2], e.Args[3], e.Args[4], e.Args[5], e.Args[6]);
-                    if (String.Equals(e.Args[0], "-PropPlace") && e.Args.Length == 5)
+                    else if (String.Equals(e.Args[0], "-PropPlace") && e.Args.Length == 5)
                         s.Propplace(e.Args[1], e.Args[2], e.Args[3], e.Args[4]);
+                    else
+                        Shutdown();
                 }
                 else
 

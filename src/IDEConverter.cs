@@ -58,8 +58,7 @@ namespace GTAConverter
 
         public IDEConverter()
         {
-            // The cutter gets this length once at construction; setting MaxNameLength afterwards
-            // does not reach it.
+            // Convert makes the cutter again, so a MaxNameLength set afterwards is used.
             MaxNameLength = 19;
             _cutter = new NameCutter(MaxNameLength, true);
         }
@@ -76,6 +75,7 @@ namespace GTAConverter
 
             // set start ID
             currentID = IdStart;
+            _cutter = new NameCutter(MaxNameLength, true);
 
             // open source stream and filter relevant info
             // respecting options selected
@@ -152,8 +152,8 @@ namespace GTAConverter
                         writeMode = false;
                     }
                     // in written section. with options turned on.
-                    // write trimmed line/fix names
-                    else
+                    // write trimmed line/fix names; blank and comment lines are skipped
+                    else if (line.Trim().Length > 0 && !line.TrimStart().StartsWith("#"))
                         handler(line.Split(','));
                 }
                 progress.Report(70);
@@ -272,7 +272,7 @@ namespace GTAConverter
 
 
             // Add to long name buffer also, just in case
-            allLinesBuffer[allLinesBuffer.Count - 1] = $"{currentID}, {allLinesBuffer[allLinesBuffer.Count - 1]}, {(lineSplit[1].Trim().Equals("null") ? dffFileName : lineSplit[1].Trim())}, {(int)Math.Round(float.Parse(lineSplit[2].Trim()))}, {drawflags}";
+            allLinesBuffer[allLinesBuffer.Count - 1] = $"{currentID}, {allLinesBuffer[allLinesBuffer.Count - 1]}, {shortenedOutputDff}, {(int)Math.Round(float.Parse(lineSplit[2].Trim()))}, {drawflags}";
 
             currentID++;
 

@@ -35,7 +35,7 @@ namespace GTAConverter
 				{
 					string[] data = line.Split(',');
 					// Single-field lines such as "inst" or "end" are skipped. Other lines need at
-					// least 11 fields; field 1 and field 2 are ignored.
+					// least 11 fields; field 1 is ignored and field 2 is the interior.
 					if (data.Length != 1)
 						IPLEntrys.Add(new IPLEntry(
 							int.Parse(data[0]),
@@ -46,7 +46,7 @@ namespace GTAConverter
 							Convert.ToSingle(double.Parse(data[7], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.GetCultureInfo("en-US"))),
 							Convert.ToSingle(double.Parse(data[8], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.GetCultureInfo("en-US"))),
 							Convert.ToSingle(double.Parse(data[9], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.GetCultureInfo("en-US"))),
-							int.Parse(data[10])));
+							int.Parse(data[10])) { Interior = int.Parse(data[2]) });
 				}
 			}
 
@@ -156,7 +156,7 @@ namespace GTAConverter
 	{
 		public string Name;
 		/// <summary>
-		/// Always 0 here; none of the shown constructors set it.
+		/// Set by the readers from the placement's third field; the constructors leave it 0.
 		/// </summary>
 		public int Interior = 0;
 		public int LODLINE;
@@ -242,13 +242,10 @@ namespace GTAConverter
 			int first = Convert.ToInt32(x / 100);
 			int second = Convert.ToInt32(y / 100);
 
-			// Odd column values are pushed outward (away from zero) and odd row values inward
-			// (toward zero), making both even before halving.
+			// Odd column values are pushed east and odd row values inward (toward zero), making
+			// both even before halving, so the west edge stays in column 0.
 			if (first % 2 != 0)
-				if (first < 0)
-					first--;
-				else
-					first++;
+				first++;
 			if (second % 2 != 0)
 				if (second < 0)
 					second++;

@@ -50,8 +50,8 @@ namespace GTAConverter
                             int LODLine = int.Parse(parts[10]);
                             if (LODLine > -1)
                             {
-                                // Only earlier lines are searched, so a LOD that appears after the
-                                // entry linking to it is never marked.
+                                // Only earlier lines are searched here; a LOD that appears after
+                                // the entry linking to it is marked below, once the file is read.
                                 for (int i = 0; i < Temp.Count; i++)
                                 {
                                     if (Temp[i].OriginLine == LODLine)
@@ -63,7 +63,7 @@ namespace GTAConverter
                             }
 
                             // Fields are parsed with en-US culture so a dot is always the decimal
-                            // separator, whatever the machine locale; parts[2] is not read here.
+                            // separator, whatever the machine locale; parts[2] is the interior.
                             this.Temp.Add(new IPLEntry(int.Parse(parts[0]), parts[1], Convert.ToSingle(double.Parse(parts[3],
                                     NumberStyles.Any, System.Globalization.CultureInfo.GetCultureInfo("en-US"))), Convert.ToSingle(double.Parse(parts[4],
                                     NumberStyles.Any, System.Globalization.CultureInfo.GetCultureInfo("en-US"))), Convert.ToSingle(double.Parse(parts[5],
@@ -71,7 +71,7 @@ namespace GTAConverter
                                     NumberStyles.Any, System.Globalization.CultureInfo.GetCultureInfo("en-US"))), Convert.ToSingle(double.Parse(parts[7],
                                     NumberStyles.Any, System.Globalization.CultureInfo.GetCultureInfo("en-US"))), Convert.ToSingle(double.Parse(parts[8],
                                     NumberStyles.Any, System.Globalization.CultureInfo.GetCultureInfo("en-US"))), Convert.ToSingle(double.Parse(parts[9],
-                                    NumberStyles.Any, System.Globalization.CultureInfo.GetCultureInfo("en-US"))), LODLine, LineCount));
+                                    NumberStyles.Any, System.Globalization.CultureInfo.GetCultureInfo("en-US"))), LODLine, LineCount) { Interior = int.Parse(parts[2]) });
                         }
                         else
                         {
@@ -87,6 +87,12 @@ namespace GTAConverter
                         }
                         LineCount++;
                     }
+                }
+                // A LOD listed after the entry that links to it is marked here, once the file is read.
+                foreach (IPLEntry item in Temp)
+                {
+                    if (item.LODLINE > item.OriginLine)
+                        Temp.Find(x => x.OriginLine == item.LODLINE)?.MarkAsLOD();
                 }
 
                 // LODs are collected before links are reassigned, so AssingNewLODLine can find

@@ -8,9 +8,9 @@ namespace GTAConverter
         public void CombineIVIDE(string SourceFileA, string SourceFileB) 
         {
             // Both sources are opened with FileMode.Open, so a missing file throws here before any
-            // list is built.
-            StreamReader streamA = new StreamReader(File.Open(SourceFileA, FileMode.Open));
-            StreamReader streamB = new StreamReader(File.Open(SourceFileB, FileMode.Open));
+            // list is built. Both readers are closed when the method returns or throws.
+            using StreamReader streamA = new StreamReader(File.Open(SourceFileA, FileMode.Open));
+            using StreamReader streamB = new StreamReader(File.Open(SourceFileB, FileMode.Open));
 
 
             List<string> allLines = new List<string>();

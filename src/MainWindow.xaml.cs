@@ -65,7 +65,7 @@ public partial class MainWindow
         converter.Convert(progressHandler);
     }
 
-    private void StartMapping()
+    private async void StartMapping()
     {
         var placer = new Mapper()
         {
@@ -80,18 +80,30 @@ public partial class MainWindow
         FileInfo fileInfo = new FileInfo(placer.LodFile);
         // The LOD file name without its extension is placed under the SA folder, e.g.
         // "C:\maps\city.ipl" gives "<base>\SA\city". OutputFile therefore carries no extension.
-        placer.OutputFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SA\\" + fileInfo.Name.Replace(fileInfo.Extension, string.Empty));
+        placer.OutputFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SA\\" + Path.GetFileNameWithoutExtension(fileInfo.Name));
         placer.OverwriteOld = checkBox_MAPPER_overwrite.IsChecked.Value;
         placer.CutLongNames = checkBox_MAPPER_cutname.IsChecked.Value;
         placer.DffTxdList = checkBox_MAPPER_dfftxdlist.IsChecked.Value;
         placer.WriteEmptyTxd = checkBox_MAPPER_emptytxd.IsChecked.Value;
         // The LOD ID is saved as a long but read here as an int, so a value above int.MaxValue
-        // throws at start.
-        placer.StartID = int.Parse(textBox_MAPPER_LOD_ID.Text);
+        // or text that is no number stops the start with a message.
+        if (!int.TryParse(textBox_MAPPER_LOD_ID.Text, out int startID))
+        {
+            MessageBox.Show("The LOD ID must be a whole number up to " + int.MaxValue + ".", "LOD ID", MessageBoxButton.OK, MessageBoxImage.Error);
+            return;
+        }
+        placer.StartID = startID;
         // The name part of OutputFile is cut off and "txd" is appended, e.g. "<base>\SA\city"
         // gives "<base>\SA\txd". The texture folder is shared by every LOD file converted into SA.
         placer.TextureOutputPath = Path.Combine(placer.OutputFile.Substring(0, placer.OutputFile.Length - new FileInfo(placer.OutputFile).Name.Length), "txd");
-        placer.Convert(progressHandler);
+        try
+        {
+            await placer.Convert(progressHandler);
+        }
+        catch (Exception ex)
+        {
+            MessageBox.Show(ex.Message, "Mapper", MessageBoxButton.OK, MessageBoxImage.Error);
+        }
     }
 
     private async Task StartPropPlacer()
@@ -117,10 +129,9 @@ public partial class MainWindow
                 {
                     var split = line.Split(';');
                     // Only lines with exactly one ';' are used, e.g. "oldname;newname". A repeated
-                    // first field makes Dictionary.Add throw. That happens before the try block,
-                    // so the conversion never starts.
+                    // first field takes the later line's new name.
                     if (split.Length == 2)
-                        placer.RenameList.Add(split[0], split[1]);
+                        placer.RenameList[split[0]] = split[1];
                 }
             }
         }
@@ -147,9 +158,9 @@ public partial class MainWindow
                                     (string)label_PROPS_OPLFILE.Content,
                                     progressHandler);
         }
-        catch (Exception)
+        catch (Exception ex)
         {
-
+            MessageBox.Show(ex.Message, "Prop Placer", MessageBoxButton.OK, MessageBoxImage.Error);
         }
     }
 
@@ -262,8 +273,10 @@ public partial class MainWindow
 
     private void CuttingDrop(object sender, DragEventArgs e)
     {
-        // Nothing checks for a file-drop format here, so the label turns green even if the drop is
-        // not a directory. Only the source folder decides whether Start is enabled.
+        // Only file drops are taken, but the label turns green even if the drop is not a
+        // directory. Only the source folder decides whether Start is enabled.
+        if (!e.Data.GetDataPresent(DataFormats.FileDrop))
+            return;
         string[] droppedFilePaths = (string[])e.Data.GetData(DataFormats.FileDrop);
 
         (sender as Label).Background = Brushes.Green;
@@ -314,6 +327,8 @@ public partial class MainWindow
 
     private void PropPlacerLabelDrop(object sender, DragEventArgs e)
     {
+        if (!e.Data.GetDataPresent(DataFormats.FileDrop))
+            return;
         string[] droppedFilePaths = (string[])e.Data.GetData(DataFormats.FileDrop);
         (sender as Label).Content = droppedFilePaths[0];
 

@@ -43,17 +43,16 @@ namespace GTAConverter
         public Mapper()
         {
             MaxNameLength = 19;
-            // The cutter captures MaxNameLength here, so changing MaxNameLength later does not
-            // change the cut length.
+            // Convert makes the cutter again, so a MaxNameLength set afterwards is used.
             _cutter = new NameCutter(MaxNameLength, true);
         }
 
         public async Task Convert(Progress<int> progress)
         {
-            // Asked once up front; each writer asks again, so without OverwriteOld the user may be
-            // prompted several times.
+            // Asked once up front; a Yes sets OverwriteOld, so the writers do not ask again.
             if (!ValidateOverwrite())
                 return;
+            _cutter = new NameCutter(MaxNameLength, true);
 
             IProgress<int> Iprogress = progress as IProgress<int>;
             Iprogress.Report(0);
@@ -128,7 +127,7 @@ namespace GTAConverter
 
                 var file = new FileInfo(streamFile.Key);
                 if (file.Name.Contains("stream"))
-                    WriteEntryOutput(entries.Where(x => x.HasStream).ToList(), file.Name.Replace(file.Extension, string.Empty));
+                    WriteEntryOutput(entries.Where(x => x.HasStream).ToList(), Path.GetFileNameWithoutExtension(file.Name));
                 // Placements from files whose names lack "stream" are collected as text and go
                 // into the main IPL instead of a binary file.
                 if(!file.Name.Contains("stream"))
@@ -148,7 +147,7 @@ namespace GTAConverter
             }
 
             var mainfile = new FileInfo(LodFile);
-            WriteEntryOutput_MainFile(lods, MainIPL, mainfile.Name.Replace(mainfile.Extension, string.Empty));
+            WriteEntryOutput_MainFile(lods, MainIPL, Path.GetFileNameWithoutExtension(mainfile.Name));
 
 
             Iprogress.Report(80);
@@ -266,6 +265,8 @@ namespace GTAConverter
             // + "dff_txd.ide".
             string txdpath = OutputFile.Substring(0, OutputFile.Length - 4) + "dff_txd.ide";
                 List<Texture> textures = new List<Texture>();
+            // Textures already copied, by target folder and original name.
+            HashSet<string> copied = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
             if (Directory.Exists(root))
                 Directory.Delete(root, true);
@@ -318,6 +319,9 @@ namespace GTAConverter
                         string newName;
                         var file = new FileInfo(texture);
                         var orgName = new FileInfo(texture).Name;
+                        // A model sharing the texture folder does not copy the same texture again.
+                        if (!copied.Add(Path.Combine(to, orgName)))
+                            continue;
 
                         // Base names longer than 26 characters are cut. If the cut name is taken,
                         // the first 25 characters plus "_N" are used instead, with N being the
@@ -634,11 +638,11 @@ namespace GTAConverter
 
         private bool ValidateOverwrite()
         {
-            // Only the exact OutputFile path is checked, not the .ide/.ipl files actually written.
-            if (OverwriteOld || !File.Exists(OutputFile))
+            // OutputFile carries no extension; the .ide written beside the IPLs stands for them.
+            if (OverwriteOld || !File.Exists(OutputFile + ".ide"))
                 return true;
 
-            return (MessageBox.Show("OutFile already exists! Overwrite?", "File exists", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes) ? true : false;
+            return OverwriteOld = (MessageBox.Show("OutFile already exists! Overwrite?", "File exists", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes) ? true : false;
         }
     }
 }

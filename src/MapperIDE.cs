@@ -73,12 +73,11 @@ namespace GTAConverter
         }
 
         /// <summary>
-        /// Compares only against a model-name string, case-insensitively. Passing any non-string
-        /// throws NullReferenceException.
+        /// Compares against a model-name string, case-insensitively; anything else by reference.
         /// </summary>
         public override bool Equals(Object obj)
         {
-            return (obj as string).Equals(modelName, StringComparison.CurrentCultureIgnoreCase);
+            return obj is string name ? name.Equals(modelName, StringComparison.CurrentCultureIgnoreCase) : base.Equals(obj);
         }
 
         public async static Task<MapperIDE[] > ParseMultipleIDEs(string[] data)
@@ -93,11 +92,11 @@ namespace GTAConverter
                         continue;
                     }
                     var ed = s.Split(',').ToArray();
-                    // The field count picks the type: more than 6 is tobj, 3–6 is objs, exactly 2
-                    // is txdp. Lines with 0–1 fields, blank lines included, are ignored.
+                    // The field count picks the type: more than 6 is tobj, 5–6 is objs, exactly 2
+                    // is txdp. Other lines, blank lines included, are ignored.
                     if (ed.Length > 6)
                         ides.Add(new MapperIDE(ed, false, true));
-                    else if (ed.Length > 2)
+                    else if (ed.Length > 4)
                         ides.Add(new MapperIDE(ed, false, false));
                     else if (ed.Length == 2)
                         ides.Add(new MapperIDE(ed, true, false));

@@ -83,11 +83,10 @@ namespace GTAConverter
             x = System.Convert.ToInt32(a / 100);
             y = System.Convert.ToInt32(b / 100);
 
-            // Odd cell numbers are pushed to the even neighbour. X rounds away from zero, Y rounds
-            // toward zero.
+            // Odd cell numbers are pushed to the even neighbour. X rounds east, so the west edge
+            // stays in column 0; Y rounds toward zero.
             if (x % 2 != 0)
-                if (x < 0) x--;
-                else x++;
+                x++;
 
             if (y % 2 != 0)
                 if (y < 0) y++;

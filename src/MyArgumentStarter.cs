@@ -11,8 +11,10 @@ namespace GTAConverter
 		public Progress<int> progressHandler;
 		/// <summary>
 		/// Command-line mapping entry. The application shuts down when the conversion finishes.
+		/// async void, like the other entries: a failure goes to the dispatcher and ends the
+		/// program instead of leaving it running.
 		/// </summary>
-		public async System.Threading.Tasks.Task StartMapping(string IDEFile, string ObjList, string WplFolder, string MainWPLfile, string Modelpath, string OutputDir)
+		public async void StartMapping(string IDEFile, string ObjList, string WplFolder, string MainWPLfile, string Modelpath, string OutputDir)
 		{
 			progressHandler = new Progress<int>();
 			Mapper mapp = new Mapper

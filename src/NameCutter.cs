@@ -28,10 +28,11 @@ namespace GTAConverter
 			if (name.Length > MaxLength)
 			{
 				// Each pass removes the character after the one kept in the previous pass. With
-				// "abcdef" and max 4, two removals give "acef".
+				// "abcdef" and max 4, two removals give "acef". Once that passes the end, the last
+				// character is removed.
 				int removals = name.Length - MaxLength;
 				for (int i = 0; i < removals; i++)
-					name = name.Remove(i + 1, 1);
+					name = name.Remove(System.Math.Min(i + 1, name.Length - 1), 1);
 			}
 			return name;
 		}

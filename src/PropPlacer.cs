@@ -154,7 +154,8 @@ namespace GTAConverter
 
 			// Write Base File (2dFx is not supported because it also requires
 			// ModelHashkey and return probaly is not nessecary at all
-			if (DetermineOverwrite(Path.Combine(outPutDirectory, outPutFileName + ".ipl")))
+			bool writeBase = DetermineOverwrite(Path.Combine(outPutDirectory, outPutFileName + ".ipl"));
+			if (writeBase)
 			{
 				using (StreamWriter writer = new StreamWriter(File.Open(Path.Combine(outPutDirectory, outPutFileName + ".ipl"), FileMode.Create)))
 				{
@@ -216,17 +217,19 @@ namespace GTAConverter
 			// Write Stream Files as Text
 			else
 			{
-				// Text mode uses the same path as the base file and overwrites it, so only the
-				// placement lines remain.
+				// Text mode writes the placement lines into the base file, between its inst and
+				// end, under the answer already given for it.
 				string FinalFile = Path.Combine(outPutDirectory, outPutFileName + ".ipl");
-				if (DetermineOverwrite(FinalFile))
+				if (writeBase)
 				{
 					using (StreamWriter writer = new StreamWriter(File.Open(FinalFile, FileMode.Create)))
 					{
+						writer.WriteLine("inst");
 						foreach (MapperLODEntry entry in outPutList)
 						{
 							writer.WriteLine(entry.ToString());
 						}
+						writer.WriteLine("end");
 					}
 				}
 			}

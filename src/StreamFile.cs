@@ -56,9 +56,8 @@ namespace GTAConverter
 
 		public override bool Equals(object obj)
 		{
-			// Compares only against strings, ignoring case. A non-string obj throws
-			// NullReferenceException.
-			return (obj as string).Equals(modelName, StringComparison.CurrentCultureIgnoreCase);
+			// A string is compared with the model name, ignoring case; anything else by reference.
+			return obj is string name ? name.Equals(modelName, StringComparison.CurrentCultureIgnoreCase) : base.Equals(obj);
 		}
 
 		public void CutName(NameCutter cutter)

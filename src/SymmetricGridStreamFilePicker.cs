@@ -52,9 +52,10 @@ namespace GTAConverter
             // x=200 gives cell 0 and x=100 also gives cell 0.
             var xSegment = (int)System.Math.Ceiling(x / SegmentSize) - 1;
             var ySegment = (int)System.Math.Ceiling(y / SegmentSize) - 1;
-            // x exactly at -MaxCoordinate gives Ceiling(0)-1 = -1, which is raised to 0 here.
-            xSegment = System.Math.Max(0, xSegment);
-            ySegment = System.Math.Max(0, ySegment);
+            // x exactly at -MaxCoordinate gives Ceiling(0)-1 = -1, which is raised to 0 here; a
+            // position past MaxCoordinate stays in the last segment.
+            xSegment = System.Math.Min(Segments - 1, System.Math.Max(0, xSegment));
+            ySegment = System.Math.Min(Segments - 1, System.Math.Max(0, ySegment));
             // Row-major index. Position (-2900, 100) with size 200 gives cells 0 and 15, so the
             // index is 0+15*30 = 450.
             return xSegment + ySegment * Segments;

@@ -29,6 +29,8 @@ namespace GTAConverter.Tests
             Assert.Equal(0.5f, stream.RotZ);
             Assert.Equal("building_a", stream.modelName);
             Assert.Equal(4, stream.LodLine);
+            // A placement compared with a placement, as List.Remove does, is found instead of throwing.
+            Assert.True(streams.Remove(stream));
         }
 
         [Fact]
@@ -38,6 +40,7 @@ namespace GTAConverter.Tests
                 "objs",
                 "100, house_a, house_txd, 300, 4",
                 "  # 1, 2, 3, 4, 5",
+                "102, three_fields, txd",
                 "end",
                 "tobj",
                 "101, lamp, lamp_txd, 100, 0, 20, 6",

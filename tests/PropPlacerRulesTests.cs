@@ -36,6 +36,8 @@ namespace GTAConverter.Tests
 
             Assert.Equal(434, origin.DeterminStreamFile());
             Assert.Equal(30 * 15 + 9, far.DeterminStreamFile());
+            // The west edge is the row's first cell, not the previous row's last.
+            Assert.Equal(30 * 14, new MapperLODEntry("lamp", Placement("lamp", -2990, 0)).DeterminStreamFile());
 
             var memory = new MemoryStream();
             using (var writer = new BinaryWriter(memory))
@@ -55,6 +57,7 @@ namespace GTAConverter.Tests
             Assert.Equal("abcdefghijklmnopqr", cutter.CutName("abc_def_ghi_jkl_mno_pqr"));
             Assert.Equal("Raaverylongnamehere", cutter.CutName("Road_a_very_long_name_here"));
             Assert.Equal("short_name", cutter.CutName("short_name"));
+            Assert.Equal("acegikmoqsuwyACEGIK", cutter.CutName("abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMN"));
             Assert.Equal("abcd", new NameCutter(4, false).CutName("abcdef"));
         }
     }

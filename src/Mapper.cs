@@ -54,7 +54,7 @@ namespace GTAConverter
                 return;
             _cutter = new NameCutter(MaxNameLength, true);
 
-            IProgress<int> Iprogress = progress as IProgress<int>;
+            IProgress<int> Iprogress = progress;
             Iprogress.Report(0);
 
             List<IMapperEntry> lods = new List<IMapperEntry>();
@@ -318,7 +318,7 @@ namespace GTAConverter
                     {
                         string newName;
                         var file = new FileInfo(texture);
-                        var orgName = new FileInfo(texture).Name;
+                        var orgName = file.Name;
                         // A model sharing the texture folder does not copy the same texture again.
                         if (!copied.Add(Path.Combine(to, orgName)))
                             continue;
@@ -642,7 +642,7 @@ namespace GTAConverter
             if (OverwriteOld || !File.Exists(OutputFile + ".ide"))
                 return true;
 
-            return OverwriteOld = (MessageBox.Show("OutFile already exists! Overwrite?", "File exists", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes) ? true : false;
+            return OverwriteOld = MessageBox.Show("OutFile already exists! Overwrite?", "File exists", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes;
         }
     }
 }

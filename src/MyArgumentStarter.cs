@@ -67,16 +67,16 @@ namespace GTAConverter
 			// The three From values map by position to the three To values: 18 to 5, 21 to 8, 23
 			// to 9.
 			ideConverter.TobjFrom = new int[] {
-				Convert.ToInt32(18),
-				Convert.ToInt32(21),
-				Convert.ToInt32(23)
+				18,
+				21,
+				23
 			};
 			ideConverter.TobjTo = new int[] {
-				Convert.ToInt32(5),
-				Convert.ToInt32(8),
-				Convert.ToInt32(9)
+				5,
+				8,
+				9
 			};
-			ideConverter.Tobjvariaton = Convert.ToInt32(0);
+			ideConverter.Tobjvariaton = 0;
 			ideConverter.Convert(progressHandler);
 
 			Application.Current.Shutdown();

@@ -141,9 +141,7 @@ namespace GTAConverter
 				return true;
 			else
 			{
-				bool choice = MessageBox.Show("OutFile already exists! Overwrite?", "File exists", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes ? true : false;
-				overweriteOld = choice;
-				return choice;
+				return overweriteOld = MessageBox.Show("OutFile already exists! Overwrite?", "File exists", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes;
 			}
 		}
 

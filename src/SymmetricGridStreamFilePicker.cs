@@ -39,7 +39,7 @@ namespace GTAConverter
             MaxCoordinate = maxCoordinate;
             Segments = segments;
             // Example: maxCoordinate 3000 and 30 segments give a segment size of 200.
-            SegmentSize = (float)(maxCoordinate * 2) / (float)segments;
+            SegmentSize = (float)(maxCoordinate * 2) / segments;
         }
 
         public int GetStreamFileIndex(StreamFile coordinates)

@@ -66,7 +66,7 @@ namespace GTAConverter
 		/// </summary>
 		private void Order()
 		{
-			for (int i = 0; i < 900; i++)
+			for (int i = 0; i < StreamFiles.Length; i++)
 				StreamFiles[i] = new StreamFileOld();
 			foreach (IPLEntry entry in IPLEntrys)
 			{
@@ -81,7 +81,7 @@ namespace GTAConverter
 			IPLEntrys = _Entrys;
 			TargetFolder = _TargetFolder;
 
-			for (int i = 0; i < 900; i++)
+			for (int i = 0; i < StreamFiles.Length; i++)
 				StreamFiles[i] = new StreamFileOld();
 			foreach (IPLEntry entry in IPLEntrys)
 			{

@@ -93,12 +93,12 @@ namespace GTAConverter
             // read all objs
             LineHandler handler = new LineHandler(AddTOBJ);
             
-            using (StreamReader sw = new StreamReader(File.OpenRead(SourceFilePath)))
+            using (StreamReader reader = new StreamReader(File.OpenRead(SourceFilePath)))
             {
                 string line;
                 bool writeMode = false;
                 // main page lines
-                while ((line = sw.ReadLine()) != null)
+                while ((line = reader.ReadLine()) != null)
                 {
                     // when not already in a section
                     // check if a section starting is it
@@ -179,12 +179,12 @@ namespace GTAConverter
 
             // Cutting four characters assumes a three-letter extension such as ".ide" on the
             // source name.
-            string patchPath = OutFilePath.Substring(0, OutFilePath.Length - 4) + "_shrt.ide";
-            string patchPath_ = OutFilePath.Substring(0, OutFilePath.Length - 4) + "_long_name.ide";
-            if (File.Exists(patchPath))
-                File.Delete(patchPath);
-            if (File.Exists(patchPath_))
-                File.Delete(patchPath_);
+            string shortNamePath = OutFilePath.Substring(0, OutFilePath.Length - 4) + "_shrt.ide";
+            string longNamePath = OutFilePath.Substring(0, OutFilePath.Length - 4) + "_long_name.ide";
+            if (File.Exists(shortNamePath))
+                File.Delete(shortNamePath);
+            if (File.Exists(longNamePath))
+                File.Delete(longNamePath);
             if (File.Exists(OutFilePath))
                 File.Delete(OutFilePath);
 

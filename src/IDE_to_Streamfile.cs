@@ -116,10 +116,10 @@ namespace GTAConverter
 		{
 			char[] head = "bnry".ToCharArray();
 			int count = IPLs.Count;
-			bool hasLOD = false;
+			bool written = false;
 			if (count != 0)
 			{
-				hasLOD = true;
+				written = true;
 
 				_Path = Path.Combine(_Path, Filename + "_stream" + StreamNum.ToString() + ".ipl");
 				using (BinaryWriter writer = new BinaryWriter(File.Open(_Path, FileMode.Create)))
@@ -148,7 +148,7 @@ namespace GTAConverter
 					}
 				}
 			}
-			return hasLOD;
+			return written;
 		}
 	}
 

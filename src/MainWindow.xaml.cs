@@ -67,7 +67,7 @@ public partial class MainWindow
 
     private async void StartMapping()
     {
-        var placer = new Mapper()
+        var mapper = new Mapper()
         {
             IdeFile = (string)label_MAPPER_IDEFILE.Content,
             IplFile = (string)label_MAPPER_IPLFILE.Content,
@@ -77,14 +77,14 @@ public partial class MainWindow
             CreateModelSubfolder = checkBox_MAPPER_txdsubfolder.IsChecked.Value
         };
 
-        FileInfo fileInfo = new FileInfo(placer.LodFile);
+        FileInfo fileInfo = new FileInfo(mapper.LodFile);
         // The LOD file name without its extension is placed under the SA folder, e.g.
         // "C:\maps\city.ipl" gives "<base>\SA\city". OutputFile therefore carries no extension.
-        placer.OutputFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SA\\" + Path.GetFileNameWithoutExtension(fileInfo.Name));
-        placer.OverwriteOld = checkBox_MAPPER_overwrite.IsChecked.Value;
-        placer.CutLongNames = checkBox_MAPPER_cutname.IsChecked.Value;
-        placer.DffTxdList = checkBox_MAPPER_dfftxdlist.IsChecked.Value;
-        placer.WriteEmptyTxd = checkBox_MAPPER_emptytxd.IsChecked.Value;
+        mapper.OutputFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SA\\" + Path.GetFileNameWithoutExtension(fileInfo.Name));
+        mapper.OverwriteOld = checkBox_MAPPER_overwrite.IsChecked.Value;
+        mapper.CutLongNames = checkBox_MAPPER_cutname.IsChecked.Value;
+        mapper.DffTxdList = checkBox_MAPPER_dfftxdlist.IsChecked.Value;
+        mapper.WriteEmptyTxd = checkBox_MAPPER_emptytxd.IsChecked.Value;
         // The LOD ID is saved as a long but read here as an int, so a value above int.MaxValue
         // or text that is no number stops the start with a message.
         if (!int.TryParse(textBox_MAPPER_LOD_ID.Text, out int startID))
@@ -92,13 +92,13 @@ public partial class MainWindow
             MessageBox.Show("The LOD ID must be a whole number up to " + int.MaxValue + ".", "LOD ID", MessageBoxButton.OK, MessageBoxImage.Error);
             return;
         }
-        placer.StartID = startID;
+        mapper.StartID = startID;
         // The name part of OutputFile is cut off and "txd" is appended, e.g. "<base>\SA\city"
         // gives "<base>\SA\txd". The texture folder is shared by every LOD file converted into SA.
-        placer.TextureOutputPath = Path.Combine(placer.OutputFile.Substring(0, placer.OutputFile.Length - new FileInfo(placer.OutputFile).Name.Length), "txd");
+        mapper.TextureOutputPath = Path.Combine(mapper.OutputFile.Substring(0, mapper.OutputFile.Length - new FileInfo(mapper.OutputFile).Name.Length), "txd");
         try
         {
-            await placer.Convert(progressHandler);
+            await mapper.Convert(progressHandler);
         }
         catch (Exception ex)
         {

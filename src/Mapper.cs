@@ -154,15 +154,15 @@ namespace GTAConverter
             WriteLodOutput(lods);
 
             List<MapperIDE> ideFiles = new List<MapperIDE>();
-            List<MapperIDE> ideFiles2 = new List<MapperIDE>();
+            List<MapperIDE> usedIdeFiles = new List<MapperIDE>();
 
             ideFiles.AddRange(IDE_FILES);
 
           
                 // Only IDE records marked used are written, in ascending ID order.
                 ideFiles = ideFiles.OrderBy(x => x.modelID).ToList();
-                ideFiles2 = ideFiles.FindAll(x => x.IsUsed);
-                ideFiles2 = ideFiles2.OrderBy(x => x.modelID).ToList();
+                usedIdeFiles = ideFiles.FindAll(x => x.IsUsed);
+                usedIdeFiles = usedIdeFiles.OrderBy(x => x.modelID).ToList();
             
             
 
@@ -176,21 +176,21 @@ namespace GTAConverter
                 // holds only records with the matching Tobj/Txdp flags.
                 await sw.WriteLineAsync("objs");
 
-                foreach (var entry in ideFiles2.Where(x => x.Tobj == false && x.Txdp == false))
+                foreach (var entry in usedIdeFiles.Where(x => x.Tobj == false && x.Txdp == false))
                     await sw.WriteLineAsync(entry.modelID + ", " + entry.modelName + ", " + entry.texture + ", " + entry.Drawdistance +", " + entry.Flag);
 
                 await sw.WriteLineAsync("end");
 
                 await sw.WriteLineAsync("tobj");
 
-                foreach (var entry in ideFiles2.Where(x => x.Tobj == true && x.Txdp == false))
+                foreach (var entry in usedIdeFiles.Where(x => x.Tobj == true && x.Txdp == false))
                     await sw.WriteLineAsync(entry.modelID + ", " + entry.modelName + ", " + entry.texture + ", " + entry.Drawdistance + ", " + entry.Flag + ", " + entry.TimeOn + ", " + entry.TimeOff);
 
 
                 await sw.WriteLineAsync("end");
 
                 await sw.WriteLineAsync("txdp");
-                foreach (var entry in ideFiles2.Where(x => x.Tobj == false && x.Txdp == true))
+                foreach (var entry in usedIdeFiles.Where(x => x.Tobj == false && x.Txdp == true))
                     await sw.WriteLineAsync(entry.modelName + ", " + entry.texture);
 
                 await sw.WriteLineAsync("end");

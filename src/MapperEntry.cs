@@ -6,13 +6,13 @@ namespace GTAConverter
 	public abstract class MapperEntry : IMapperEntry
 	{
 		/// <summary>
-		/// Part of a MlodEntry. Holds information mainly read from the IDE-file.
+		/// Part of a MapperEntry. Holds information mainly read from the IDE-file.
 		/// Exception are the ModelLOD properties that are determined during the
 		/// Mapping process by referring to the OBJS-list.
 		/// </summary>
 		protected MapperIDE idePart;
 		/// <summary>
-		/// Part of a MlodEntry. Holds information from the OPL-File.
+		/// Part of a MapperEntry. Holds information from the OPL-File.
 		/// This includes its position, rotation and the LOD-line.
 		/// </summary>
 		protected StreamFile streamPart;
@@ -23,7 +23,7 @@ namespace GTAConverter
 		protected int zero = 0;
 
 		/// <summary>
-		/// Determines if a MapperModelLODEntry has a reference in the Stream-files
+		/// Determines if an entry has a reference in the Stream-files
 		/// </summary>
 		public bool HasStream
 		{

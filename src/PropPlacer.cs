@@ -152,12 +152,15 @@ namespace GTAConverter
 
 			// Write Base File (2dFx is not supported because it also requires
 			// ModelHashkey and return probaly is not nessecary at all
-			bool writeBase = DetermineOverwrite(Path.Combine(outPutDirectory, outPutFileName + ".ipl"));
-			if (writeBase)
+			if (DetermineOverwrite(Path.Combine(outPutDirectory, outPutFileName + ".ipl")))
 			{
 				using (StreamWriter writer = new StreamWriter(File.Open(Path.Combine(outPutDirectory, outPutFileName + ".ipl"), FileMode.Create)))
 				{
 					writer.WriteLine("inst");
+					// Text mode writes the placement lines into the base file, between its inst and end.
+					if (!writeAsBinary)
+						foreach (MapperLODEntry entry in outPutList)
+							writer.WriteLine(entry.ToString());
 					writer.WriteLine("end");
 				}
 			}
@@ -211,25 +214,6 @@ namespace GTAConverter
 						}
 						f++; //changes the extension of the next file
 					}
-			}
-			// Write Stream Files as Text
-			else
-			{
-				// Text mode writes the placement lines into the base file, between its inst and
-				// end, under the answer already given for it.
-				string FinalFile = Path.Combine(outPutDirectory, outPutFileName + ".ipl");
-				if (writeBase)
-				{
-					using (StreamWriter writer = new StreamWriter(File.Open(FinalFile, FileMode.Create)))
-					{
-						writer.WriteLine("inst");
-						foreach (MapperLODEntry entry in outPutList)
-						{
-							writer.WriteLine(entry.ToString());
-						}
-						writer.WriteLine("end");
-					}
-				}
 			}
 		}
 	}

@@ -43,8 +43,6 @@ namespace GTAConverter
         public Mapper()
         {
             MaxNameLength = 19;
-            // Convert makes the cutter again, so a MaxNameLength set afterwards is used.
-            _cutter = new NameCutter(MaxNameLength, true);
         }
 
         public async Task Convert(Progress<int> progress)
